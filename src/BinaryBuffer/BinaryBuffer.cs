@@ -450,15 +450,14 @@ namespace MiscLib.BinaryBuffer
         {
             if (value.Length > count)
                 value = value.Remove(count);
+            byte[] block = Encoding.GetBytes(value);
             if (value.Length > 0)
             {
-                byte[] block = Encoding.GetBytes(value);
                 stream.Position = offset;
                 stream.Write(block, 0, block.Length);
             }
-            // The padding offset counts characters, so it matches the byte layout only when the
-            // encoding uses one byte per character.
-            FillBlock(offset + value.Length, count - value.Length, 0);
+            // The padding starts after the bytes written and fills the field up to count bytes.
+            FillBlock(offset + block.Length, count - block.Length, 0);
         }
 
         public string GetVarString(long offset)
@@ -477,9 +476,8 @@ namespace MiscLib.BinaryBuffer
         }
         public void SetVarString(long offset, string value, EndianBitConverter converter)
         {
-            // The prefix holds the character count, and GetVarString reads it back as a byte
-            // count.
-            converter.CopyBytes(value.Length, buffer, 0);
+            // The prefix holds the byte count, which GetVarString reads back.
+            converter.CopyBytes(Encoding.GetByteCount(value), buffer, 0);
             WriteInternal(offset, 4);
             SetString(offset+4, value);
         }
@@ -516,7 +514,7 @@ namespace MiscLib.BinaryBuffer
             if (value.Length < maxLength)
             {
                 SetString(offset, value);
-                SetByte(offset+value.Length, 0);
+                SetByte(offset+Encoding.GetByteCount(value), 0);
             }
             else
             {
@@ -621,7 +619,7 @@ namespace MiscLib.BinaryBuffer
 
         public override String ToString()
         {
-            return MiscLib.Encoding.HexEncoding.ToString(ToArray());
+            return MiscLib.ByteArrayConvert.ByteArrayToHexString(ToArray());
         }
 
         public byte[] ToArray()

@@ -3,7 +3,11 @@ using System.Windows.Forms;
 
 namespace MiscLib.PeriodSelect
 {
+  /// <summary>
+  /// Callback signature with no parameters and no return value, raised when a period is chosen.
+  /// </summary>
   public delegate void PriodSelect_Handler();
+  public delegate void PriodSelect2_Handler();
 
   public partial class PeriodSelect : UserControl
   {
@@ -61,6 +65,7 @@ namespace MiscLib.PeriodSelect
 
     private void trb_Period_ValueChanged(object sender, EventArgs e)
     {
+      tmr_Period.Interval = trb_Interval.Value;
     }
 
     private void upd_Period_SelectedItemChanged(object sender, EventArgs e)

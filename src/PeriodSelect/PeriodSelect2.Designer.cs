@@ -38,6 +38,7 @@ namespace MiscLib.PeriodSelect
       // 
       this.cmb_Period.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
+      this.cmb_Period.DisplayMember = "Text";
       this.cmb_Period.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
       this.cmb_Period.FormattingEnabled = true;
       this.cmb_Period.Location = new System.Drawing.Point(57, 3);
