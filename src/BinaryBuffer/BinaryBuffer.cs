@@ -444,7 +444,8 @@ namespace MiscLib.BinaryBuffer
             SetString(offset, value, value.Length);
         }
         /// <summary>
-        /// Writes a fixed-width field of count characters, zero-padded after the text.
+        /// Writes a fixed-width field of count bytes, zero-padded after the text, which is cut to
+        /// count characters.
         /// </summary>
         public void SetString(long offset, string value, int count)
         {
