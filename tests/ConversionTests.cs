@@ -14,9 +14,9 @@ namespace MiscLib.Tests
             Assert.True(c.IsLittleEndian());
             Assert.Equal(Endianness.LittleEndian, c.Endianness);
 
-            byte[] bytes = new byte[10];
+            byte[] bytes = new byte[4];
             c.CopyBytes((short)0x1234, bytes, 1);
-            Assert.Equal(new byte[] { 0, 0x34, 0x12, 0 }, new ArraySegment<byte>(bytes, 0, 4));
+            Assert.Equal(new byte[] { 0, 0x34, 0x12, 0 }, bytes);
             Assert.Equal(0x1234, c.ToInt16(bytes, 1));
 
             byte[] ones = { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
@@ -28,7 +28,7 @@ namespace MiscLib.Tests
             Assert.Equal(ulong.MaxValue, c.ToUInt64(ones, 0));
 
             c.CopyBytes(1.0f, bytes, 0);
-            Assert.Equal(new byte[] { 0, 0, 0x80, 0x3F }, new ArraySegment<byte>(bytes, 0, 4));
+            Assert.Equal(new byte[] { 0, 0, 0x80, 0x3F }, bytes);
             Assert.Equal(1.0f, c.ToSingle(bytes, 0));
         }
 
