@@ -70,6 +70,10 @@ namespace MiscLib.Tests
             b.SetNullString(0, "Пр");
             Assert.Equal("Пр", b.GetNullString(0, out count));
             Assert.Equal(5, count);
+
+            b.Clear();
+            b.SetNullString(0, "Привет", 4, true);
+            Assert.Equal("При", b.GetNullString(0, out count));
         }
 
         [Fact]

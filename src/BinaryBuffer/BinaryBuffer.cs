@@ -363,7 +363,8 @@ namespace MiscLib.BinaryBuffer
             if (count > 0)
             {
                 stream.Position = offset + 4;
-                stream.Read(result, 0, count);
+                if (stream.Read(result, 0, count) != count)
+                    throw new BufferOutOfRangeException(offset + 4, count);
             }
             return result;
         }
@@ -521,7 +522,7 @@ namespace MiscLib.BinaryBuffer
             {
                 SetString(offset, value.Substring(0, maxLength));
                 if (forceNullChar)
-                    SetByte(offset+maxLength-1, 0);
+                    SetByte(offset+Encoding.GetByteCount(value.Substring(0, maxLength-1)), 0);
             }
         }
 
