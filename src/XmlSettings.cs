@@ -1,10 +1,7 @@
 using System;
 using System.Xml;
-using System.ComponentModel.Design.Serialization;
-using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 
 namespace MiscLib {
 	/// <summary>
