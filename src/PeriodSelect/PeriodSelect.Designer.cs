@@ -69,7 +69,7 @@ namespace MiscLib.PeriodSelect
       this.trb_Interval.TickFrequency = 100;
       this.trb_Interval.Value = 100;
       this.trb_Interval.Scroll += new System.EventHandler(this.trb_Interval_Scroll);
-      this.trb_Interval.ValueChanged += new System.EventHandler(this.trb_Period_ValueChanged);
+      this.trb_Interval.ValueChanged += new System.EventHandler(this.trb_Interval_ValueChanged);
       // 
       // PeriodSelect
       // 

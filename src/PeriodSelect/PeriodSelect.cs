@@ -63,7 +63,7 @@ namespace MiscLib.PeriodSelect
       Handler();
     }
 
-    private void trb_Period_ValueChanged(object sender, EventArgs e)
+    private void trb_Interval_ValueChanged(object sender, EventArgs e)
     {
       tmr_Period.Interval = trb_Interval.Value;
     }
