@@ -94,8 +94,7 @@ namespace MiscLib.PeriodSelect
     private void cmb_Period_SelectedIndexChanged(object sender, EventArgs e)
     {
       // Picking an item replaces any interval set through PeriodValue.
-      int Tmp = (cmb_Period.SelectedItem as PeriodSelectItem).Value;
-      tmr_Period.Interval = Tmp;
+      tmr_Period.Interval = (cmb_Period.SelectedItem as PeriodSelectItem).Value;
     }
 
     private void PeriodSelect2_EnabledChanged(object sender, EventArgs e)
