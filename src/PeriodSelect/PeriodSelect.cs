@@ -4,7 +4,8 @@ using System.Windows.Forms;
 namespace MiscLib.PeriodSelect
 {
   /// <summary>
-  /// Callback signature with no parameters and no return value, raised when a period is chosen.
+  /// Callback signature with no parameters and no return value, raised each time the chosen period
+  /// elapses.
   /// </summary>
   public delegate void PriodSelect_Handler();
   public delegate void PriodSelect2_Handler();
